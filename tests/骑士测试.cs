@@ -80,7 +80,7 @@ public class 骑士测试
         甲.Data.动画速度_全局 = 2;
         甲.Data.动画速度_攻击 = 3;
         甲.Data.动画速度_移动 = 0.5f;
-        foreach (var (状态, 速度) in new[] { ("stand", 1f), ("attack", 6f), ("hit", 2f) })
+        foreach (var (状态, 速度) in new[] { ("walk", 1f), ("attack", 6f), ("hit", 2f) })
         {
             甲.Data.当前动画 = 状态;
             Loop.Step();
@@ -227,10 +227,6 @@ public class 骑士测试
     {
         var 甲 = 战场.创建骑士("前进", 0, 前进, 0, 1);
         运行(0.5f);
-        var 目标 = 骑士(1, 甲.transform.position.x + 1.5f);
-        目标.攻击间隔_上限 = 999;
-        甲.Data.当前目标 = 目标.gameObject;
-        甲.攻击间隔 = 甲.攻击间隔_上限;
         甲.Data.当前动画 = "hit";
         while (甲.Data.当前动画 == "hit")
         {
@@ -239,7 +235,14 @@ public class 骑士测试
             Assert.True(甲.Data.Data_Rig.velocity.x < 速度);
         }
         Assert.Equal("stand", 甲.Data.当前动画);
+
+        var 目标 = 骑士(1, 甲.transform.position.x + 1.5f);
+        目标.攻击间隔_上限 = 999;
+        甲.Data.当前目标 = 目标.gameObject;
+        甲.攻击间隔 = 甲.攻击间隔_上限;
+        甲.Data.当前动画 = "hit";
         Loop.Step();
-        Assert.Equal("attack", 甲.Data.当前动画);
+        Assert.Equal("hit", 甲.Data.当前动画);
+        运行到(() => 甲.Data.当前动画 == "attack");
     }
 }
