@@ -40,16 +40,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        // Calls the named method on each component that has it; a number is converted to the parameter's number type.
+        // Calls the named method on each component that has it; Invoke widens a number to the parameter's number type.
         public void SendMessage(string methodName, object value)
         {
             foreach (Component component in components.ToList())
-            {
-                MethodInfo method = component.GetType().GetMethod(methodName, Loop.flags);
-                if (method == null) continue;
-                Type type = method.GetParameters()[0].ParameterType;
-                method.Invoke(component, new[] { type.IsPrimitive ? Convert.ChangeType(value, type) : value });
-            }
+                component.GetType().GetMethod(methodName, Loop.flags)?.Invoke(component, new[] { value });
         }
     }
 
