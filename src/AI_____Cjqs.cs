@@ -77,6 +77,13 @@ public class AI_超级骑士Cjqs : MonoBehaviour
             播放动画 = Data.当前动画;
             int index = 0;
 
+            // 跳跃在落地前被打断 (受击或死亡) 时结束跳跃, 变回地面图层
+            if (跳跃状态)
+            {
+                跳跃状态 = false;
+                gameObject.layer = 8;
+            }
+
             switch (播放动画)
             {
                 case "walk":

@@ -204,6 +204,12 @@ public class 骑士测试
         目标.Data.视野 = 5;
         运行到(() => 甲.gameObject.layer == 9);
         Assert.Equal("run_attack", 甲.Data.当前动画);
+        甲.Data.当前动画 = "hit";
+        Loop.Step();
+        Assert.False(甲.跳跃状态);
+        Assert.Equal(8, 甲.gameObject.layer);
+        AudioSource.played.Clear();
+        运行到(() => 甲.gameObject.layer == 9);
         运行到(() => 甲.gameObject.layer == 8);
         Assert.Equal(80, 目标.Data.生命值);
         Assert.InRange(目标.Data.状态_受伤, 0.15f, 0.2f);
