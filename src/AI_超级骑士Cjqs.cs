@@ -166,7 +166,7 @@ public class AI_超级骑士Cjqs : MonoBehaviour
                 移动方向 = (Data.当前目标.transform.position - this.transform.position).normalized;
                 // Switches to walking only when the target is beyond attack range plus its
                 // collision radius and no attack is playing.
-                if (Vector2.Distance(transform.position, Data.当前目标.transform.position) > (攻击范围 + Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积) && Data.当前动画 != "attack" && Data.当前动画 != "run_attack" && Data.当前动画 != "walk" && Data.当前动画 != "run_attack")
+                if (Vector2.Distance(transform.position, Data.当前目标.transform.position) > (攻击范围 + Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积) && Data.当前动画 != "attack" && Data.当前动画 != "run_attack" && Data.当前动画 != "walk")
                 {
                     Data.当前动画 = "walk";
                 }
@@ -250,7 +250,6 @@ public class AI_超级骑士Cjqs : MonoBehaviour
                 else
                 {
                     Data.Arm.armature.flipX = true;
-                    Data.显示方向 = 1;
                     Data.显示方向 = -1;
                 }
             }
