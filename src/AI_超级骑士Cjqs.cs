@@ -540,7 +540,6 @@ public class AI_超级骑士Cjqs : MonoBehaviour
                         // 输出伤害 
                         输出.输出_伤害(单位集[n], this.gameObject, 攻击力 * Data.状态_攻击倍率 * 2, 破甲攻击力 * Data.状态_攻击倍率 * 2, 攻击物理类型, 攻击武器类型);
                         // 输出击退
-                        float 随机倍率 = UnityEngine.Random.Range(0.25f, 4f);
                         输出.输出_击退(单位集[n], ((Vector2)(单位集[n].transform.position - this.transform.position)).normalized, 80f);
 
                         // 输出状态
