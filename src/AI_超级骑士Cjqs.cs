@@ -34,16 +34,16 @@ public class AI_超级骑士Cjqs : MonoBehaviour
 
     void Start()
     {
-        Data_战斗管理器Zd dch = Find.Get战斗管理器();
+        Data_战斗管理器Zd 战斗管理器 = Find.Get战斗管理器();
 
-        dch.Obj单位集.Add(gameObject);   // 向单位集中添加自己
+        战斗管理器.Obj单位集.Add(gameObject);   // 向单位集中添加自己
         // Each new unit starts its target scan at a slightly later offset than the previous one,
         // so scans by many units are spread across frames; the offset wraps to 0 after 3 seconds.
-        InvokeRepeating("检测目标", dch.单位检测时间点, Find.Get战斗管理器().单位检测时间间隔);
-        dch.单位检测时间点 += Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-        if (dch.单位检测时间点 > 3f)
+        InvokeRepeating("检测目标", 战斗管理器.单位检测时间点, Find.Get战斗管理器().单位检测时间间隔);
+        战斗管理器.单位检测时间点 += Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
+        if (战斗管理器.单位检测时间点 > 3f)
         {
-            dch.单位检测时间点 = 0;
+            战斗管理器.单位检测时间点 = 0;
         }
         Data.Arm.AddEventListener(DragonBones.EventObject.FRAME_EVENT, 动画事件响应);
     }
